@@ -1,0 +1,150 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using LANNOLOR.Generic.MikeZero.DFS;
+
+namespace LANNOLOR.Generic.MikeZero
+{
+	public partial class MzFileSelectorDlg : IDisposable
+	{
+		private bool stateFlag;
+
+		/// <summary>
+		/// Native selector object; every setter below passes it straight to native code, so it must
+		/// be valid before any of them is called.
+		/// </summary>
+		public unsafe NativeRecord02* m_pDfsFileSelector;
+
+		private static bool sharedFlag = false;
+
+		private void Release()
+		{
+			this.csq();
+		}
+
+		/// <summary>
+		/// The flag reaches native code as 0 or 1.
+		/// </summary>
+		public unsafe void EnablePlugin([MarshalAs(UnmanagedType.U1)] bool bEnable)
+		{
+			int num;
+			if (!bEnable)
+			{
+				num = 0;
+			}
+			else
+			{
+				num = 1;
+			}
+
+			Module1.dwy(this.m_pDfsFileSelector, num);
+		}
+
+		public unsafe void EnableUBGconversion([MarshalAs(UnmanagedType.U1)] bool bEnable)
+		{
+			int num;
+			if (!bEnable)
+			{
+				num = 0;
+			}
+			else
+			{
+				num = 1;
+			}
+
+			Module1.dwx(this.m_pDfsFileSelector, num);
+		}
+
+		/// <summary>
+		/// The returned item points into memory owned by this selector, so it must not be used
+		/// after this selector is disposed.
+		/// </summary>
+		public unsafe MzRqDfsItem AddMzRqDfsItem()
+		{
+			return new MzRqDfsItem((IntPtr)(void*)Module1.dwv(this.m_pDfsFileSelector));
+		}
+
+		/// <summary>
+		/// The enum is sent as its integer value; Convert.ToInt32 throws if the value does not fit
+		/// an int.
+		/// </summary>
+		public unsafe void AddRequestItemType(eumItem eum)
+		{
+			int pqc = Convert.ToInt32(eum);
+			Module1.cpz(this.m_pDfsFileSelector, pqc);
+		}
+
+		public unsafe void AddRequestItemAnyType()
+		{
+			Module1.dwu(this.m_pDfsFileSelector);
+		}
+
+		public unsafe void SetNoTimeStep(int NoTimeStep)
+		{
+			Module1.dww(this.m_pDfsFileSelector, NoTimeStep);
+		}
+
+		public unsafe void SetTimeStep(double TimeStep)
+		{
+			Module1.cpz(this.m_pDfsFileSelector, TimeStep);
+		}
+
+		public unsafe void SetDataType(int DataType)
+		{
+			Module1.cqb(this.m_pDfsFileSelector, DataType);
+		}
+
+		public unsafe void SetNoItems(int NoItems)
+		{
+			Module1.crw(this.m_pDfsFileSelector, NoItems);
+		}
+
+		public unsafe void SetMinNoItems(int MinNoItems)
+		{
+			Module1.crv(this.m_pDfsFileSelector, MinNoItems);
+		}
+
+		public unsafe void SetMaxNoItems(int MaxNoItems)
+		{
+			Module1.cru(this.m_pDfsFileSelector, MaxNoItems);
+		}
+
+		public unsafe void SetTimeAxisType(TimeAxisType timeAxisType)
+		{
+			Module1.cpz(this.m_pDfsFileSelector, timeAxisType);
+		}
+
+		/// <summary>
+		/// Sets the required time axis unit directly, while the method below passes the unit to a
+		/// separate native call for equivalent units.
+		/// </summary>
+		public unsafe void SetTimeAxisEumUnit(eumUnit axisEumUnit)
+		{
+			Module1.cqa(this.m_pDfsFileSelector, (int)axisEumUnit);
+		}
+
+		public unsafe void SetTimeAxisEumUnitEquivalentWith(eumUnit axisEumUnit)
+		{
+			int dqb = (int)axisEumUnit;
+			Module1.cqc(this.m_pDfsFileSelector, dqb);
+		}
+
+		/// <summary>
+		/// This attribute lets a corrupted state exception raised while native resources are
+		/// released reach a handler instead of bypassing it.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			// Cleanup runs whether disposing is true or false, so a call from a finalizer also
+			// releases the native selector.
+			this.csq();
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
