@@ -17,9 +17,26 @@ namespace LANNOLOR.Generic.MikeZero
 
 		private static bool sharedFlag = false;
 
+		public unsafe MzFileSelectorDlg()
+		{
+			this.m_pDfsFileSelector = Module1.dwt();
+		}
+
 		private void Release()
 		{
 			this.csq();
+		}
+
+		/// <summary>
+		/// Frees the native selector and its item requests once; afterwards this does nothing.
+		/// </summary>
+		private unsafe void csq()
+		{
+			if (this.m_pDfsFileSelector != null)
+			{
+				Module1.dws(this.m_pDfsFileSelector);
+				this.m_pDfsFileSelector = null;
+			}
 		}
 
 		/// <summary>
