@@ -49,7 +49,7 @@ internal static unsafe class Module1
 	}
 
 	/// <summary>Creates a selector record.</summary>
-	internal static NativeRecord02* dwt()
+	internal static NativeRecord02* CreateFileSelector()
 	{
 		NativeRecord02* s = (NativeRecord02*)NativeMemory.AllocZeroed((nuint)sizeof(NativeRecord02));
 		lock (selectors)
@@ -60,7 +60,7 @@ internal static unsafe class Module1
 	}
 
 	/// <summary>Frees a selector record together with every item request record it handed out.</summary>
-	internal static void dws(NativeRecord02* s)
+	internal static void DeleteFileSelector(NativeRecord02* s)
 	{
 		lock (selectors)
 		{
@@ -74,12 +74,12 @@ internal static unsafe class Module1
 		NativeMemory.Free(s);
 	}
 
-	internal static void dwy(NativeRecord02* s, int enable) { Of(s).Plugin = enable; }
+	internal static void EnablePlugin(NativeRecord02* s, int enable) { Of(s).Plugin = enable; }
 
-	internal static void dwx(NativeRecord02* s, int enable) { Of(s).UBGconversion = enable; }
+	internal static void EnableUBGconversion(NativeRecord02* s, int enable) { Of(s).UBGconversion = enable; }
 
 	/// <summary>A new item request record, owned by the selector.</summary>
-	internal static NativeRecord01* dwv(NativeRecord02* s)
+	internal static NativeRecord01* AddMzRqDfsItem(NativeRecord02* s)
 	{
 		NativeRecord01* i = (NativeRecord01*)NativeMemory.AllocZeroed((nuint)sizeof(NativeRecord01));
 		lock (selectors)
@@ -90,48 +90,48 @@ internal static unsafe class Module1
 		return i;
 	}
 
-	internal static void cpz(NativeRecord02* s, int itemType) { Of(s).ItemTypes.Add(itemType); }
+	internal static void AddRequestItemType(NativeRecord02* s, int itemType) { Of(s).ItemTypes.Add(itemType); }
 
-	internal static void dwu(NativeRecord02* s) { Of(s).AnyItemType = true; }
+	internal static void AddRequestItemAnyType(NativeRecord02* s) { Of(s).AnyItemType = true; }
 
-	internal static void dww(NativeRecord02* s, int noTimeSteps) { Of(s).NoTimeSteps = noTimeSteps; }
+	internal static void SetNoTimeStep(NativeRecord02* s, int noTimeSteps) { Of(s).NoTimeSteps = noTimeSteps; }
 
-	internal static void cpz(NativeRecord02* s, double timeStep) { Of(s).TimeStep = timeStep; }
+	internal static void SetTimeStep(NativeRecord02* s, double timeStep) { Of(s).TimeStep = timeStep; }
 
-	internal static void cqb(NativeRecord02* s, int dataType) { Of(s).DataType = dataType; }
+	internal static void SetDataType(NativeRecord02* s, int dataType) { Of(s).DataType = dataType; }
 
-	internal static void crw(NativeRecord02* s, int noItems) { Of(s).NoItems = noItems; }
+	internal static void SetNoItems(NativeRecord02* s, int noItems) { Of(s).NoItems = noItems; }
 
-	internal static void crv(NativeRecord02* s, int minNoItems) { Of(s).MinNoItems = minNoItems; }
+	internal static void SetMinNoItems(NativeRecord02* s, int minNoItems) { Of(s).MinNoItems = minNoItems; }
 
-	internal static void cru(NativeRecord02* s, int maxNoItems) { Of(s).MaxNoItems = maxNoItems; }
+	internal static void SetMaxNoItems(NativeRecord02* s, int maxNoItems) { Of(s).MaxNoItems = maxNoItems; }
 
-	internal static void cpz(NativeRecord02* s, TimeAxisType type) { Of(s).TimeAxisType = type; }
+	internal static void SetTimeAxisType(NativeRecord02* s, TimeAxisType type) { Of(s).TimeAxisType = type; }
 
-	internal static void cqa(NativeRecord02* s, int unit) { Of(s).TimeAxisUnit = unit; }
+	internal static void SetTimeAxisEumUnit(NativeRecord02* s, int unit) { Of(s).TimeAxisUnit = unit; }
 
-	internal static void cqc(NativeRecord02* s, int unit) { Of(s).TimeAxisUnitEquivalentWith = unit; }
+	internal static void SetTimeAxisEumUnitEquivalentWith(NativeRecord02* s, int unit) { Of(s).TimeAxisUnitEquivalentWith = unit; }
 
-	internal static void cpz(NativeRecord01* i, double minimum) { Of(i).Minimum = minimum; }
+	internal static void SetMinimum(NativeRecord01* i, double minimum) { Of(i).Minimum = minimum; }
 
-	internal static void cqa(NativeRecord01* i, double maximum) { Of(i).Maximum = maximum; }
+	internal static void SetMaximum(NativeRecord01* i, double maximum) { Of(i).Maximum = maximum; }
 
-	internal static void cpz(NativeRecord01* i, int dimensions) { Of(i).Dimensions = dimensions; }
+	internal static void SetDimensions(NativeRecord01* i, int dimensions) { Of(i).Dimensions = dimensions; }
 
-	internal static void dxc(NativeRecord01* i, int type, int unit)
+	internal static void SetEumType(NativeRecord01* i, int type, int unit)
 	{
 		ItemRequest item = Of(i);
 		item.EumType = type;
 		item.EumUnit = unit;
 	}
 
-	internal static void cpz(NativeRecord01* i, int direction, int noPoints) { Of(i).NoPoints[direction] = noPoints; }
+	internal static void SetNoPoints(NativeRecord01* i, int direction, int noPoints) { Of(i).NoPoints[direction] = noPoints; }
 
-	internal static void cqa(NativeRecord01* i, int direction, int minNoPoints) { Of(i).MinNoPoints[direction] = minNoPoints; }
+	internal static void SetMinNoPoints(NativeRecord01* i, int direction, int minNoPoints) { Of(i).MinNoPoints[direction] = minNoPoints; }
 
-	internal static void cpz(NativeRecord01* i, int direction, float interval) { Of(i).Intervals[direction] = interval; }
+	internal static void SetInterval(NativeRecord01* i, int direction, float interval) { Of(i).Intervals[direction] = interval; }
 
-	internal static void cqa(NativeRecord01* i, int optional) { Of(i).Optional = optional; }
+	internal static void SetItemRequestOptional(NativeRecord01* i, int optional) { Of(i).Optional = optional; }
 
 	internal static void cpz(NativeRecord00* target, NativeRecord00* source) { *target = *source; }
 

@@ -19,7 +19,7 @@ namespace LANNOLOR.Generic.MikeZero
 
 		public unsafe MzFileSelectorDlg()
 		{
-			this.m_pDfsFileSelector = Module1.dwt();
+			this.m_pDfsFileSelector = Module1.CreateFileSelector();
 		}
 
 		private void Release()
@@ -34,7 +34,7 @@ namespace LANNOLOR.Generic.MikeZero
 		{
 			if (this.m_pDfsFileSelector != null)
 			{
-				Module1.dws(this.m_pDfsFileSelector);
+				Module1.DeleteFileSelector(this.m_pDfsFileSelector);
 				this.m_pDfsFileSelector = null;
 			}
 		}
@@ -54,7 +54,7 @@ namespace LANNOLOR.Generic.MikeZero
 				num = 1;
 			}
 
-			Module1.dwy(this.m_pDfsFileSelector, num);
+			Module1.EnablePlugin(this.m_pDfsFileSelector, num);
 		}
 
 		public unsafe void EnableUBGconversion([MarshalAs(UnmanagedType.U1)] bool bEnable)
@@ -69,7 +69,7 @@ namespace LANNOLOR.Generic.MikeZero
 				num = 1;
 			}
 
-			Module1.dwx(this.m_pDfsFileSelector, num);
+			Module1.EnableUBGconversion(this.m_pDfsFileSelector, num);
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe MzRqDfsItem AddMzRqDfsItem()
 		{
-			return new MzRqDfsItem((IntPtr)(void*)Module1.dwv(this.m_pDfsFileSelector));
+			return new MzRqDfsItem((IntPtr)(void*)Module1.AddMzRqDfsItem(this.m_pDfsFileSelector));
 		}
 
 		/// <summary>
@@ -88,47 +88,47 @@ namespace LANNOLOR.Generic.MikeZero
 		public unsafe void AddRequestItemType(eumItem eum)
 		{
 			int pqc = Convert.ToInt32(eum);
-			Module1.cpz(this.m_pDfsFileSelector, pqc);
+			Module1.AddRequestItemType(this.m_pDfsFileSelector, pqc);
 		}
 
 		public unsafe void AddRequestItemAnyType()
 		{
-			Module1.dwu(this.m_pDfsFileSelector);
+			Module1.AddRequestItemAnyType(this.m_pDfsFileSelector);
 		}
 
 		public unsafe void SetNoTimeStep(int NoTimeStep)
 		{
-			Module1.dww(this.m_pDfsFileSelector, NoTimeStep);
+			Module1.SetNoTimeStep(this.m_pDfsFileSelector, NoTimeStep);
 		}
 
 		public unsafe void SetTimeStep(double TimeStep)
 		{
-			Module1.cpz(this.m_pDfsFileSelector, TimeStep);
+			Module1.SetTimeStep(this.m_pDfsFileSelector, TimeStep);
 		}
 
 		public unsafe void SetDataType(int DataType)
 		{
-			Module1.cqb(this.m_pDfsFileSelector, DataType);
+			Module1.SetDataType(this.m_pDfsFileSelector, DataType);
 		}
 
 		public unsafe void SetNoItems(int NoItems)
 		{
-			Module1.crw(this.m_pDfsFileSelector, NoItems);
+			Module1.SetNoItems(this.m_pDfsFileSelector, NoItems);
 		}
 
 		public unsafe void SetMinNoItems(int MinNoItems)
 		{
-			Module1.crv(this.m_pDfsFileSelector, MinNoItems);
+			Module1.SetMinNoItems(this.m_pDfsFileSelector, MinNoItems);
 		}
 
 		public unsafe void SetMaxNoItems(int MaxNoItems)
 		{
-			Module1.cru(this.m_pDfsFileSelector, MaxNoItems);
+			Module1.SetMaxNoItems(this.m_pDfsFileSelector, MaxNoItems);
 		}
 
 		public unsafe void SetTimeAxisType(TimeAxisType timeAxisType)
 		{
-			Module1.cpz(this.m_pDfsFileSelector, timeAxisType);
+			Module1.SetTimeAxisType(this.m_pDfsFileSelector, timeAxisType);
 		}
 
 		/// <summary>
@@ -137,13 +137,13 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe void SetTimeAxisEumUnit(eumUnit axisEumUnit)
 		{
-			Module1.cqa(this.m_pDfsFileSelector, (int)axisEumUnit);
+			Module1.SetTimeAxisEumUnit(this.m_pDfsFileSelector, (int)axisEumUnit);
 		}
 
 		public unsafe void SetTimeAxisEumUnitEquivalentWith(eumUnit axisEumUnit)
 		{
 			int dqb = (int)axisEumUnit;
-			Module1.cqc(this.m_pDfsFileSelector, dqb);
+			Module1.SetTimeAxisEumUnitEquivalentWith(this.m_pDfsFileSelector, dqb);
 		}
 
 		/// <summary>

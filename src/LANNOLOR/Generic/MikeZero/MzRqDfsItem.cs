@@ -26,27 +26,27 @@ namespace LANNOLOR.Generic.MikeZero
 
 		public unsafe void SetMinimum(double Minimum)
 		{
-			Module1.cpz(this.nativeItem, Minimum);
+			Module1.SetMinimum(this.nativeItem, Minimum);
 		}
 
 		public unsafe void SetMaximum(double Maximum)
 		{
-			Module1.cqa(this.nativeItem, Maximum);
+			Module1.SetMaximum(this.nativeItem, Maximum);
 		}
 
 		public unsafe void SetDimensions(int Dimensions)
 		{
-			Module1.cpz(this.nativeItem, Dimensions);
+			Module1.SetDimensions(this.nativeItem, Dimensions);
 		}
 
 		public unsafe void SetEumType(eumItem eumType, eumUnit eumUnit)
 		{
-			Module1.dxc(this.nativeItem, Convert.ToInt32(eumType), Convert.ToInt32(eumUnit));
+			Module1.SetEumType(this.nativeItem, Convert.ToInt32(eumType), Convert.ToInt32(eumUnit));
 		}
 
 		public unsafe void SetEumType(eumItem eumType)
 		{
-			Module1.dxc(this.nativeItem, Convert.ToInt32(eumType), 0);
+			Module1.SetEumType(this.nativeItem, Convert.ToInt32(eumType), 0);
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace LANNOLOR.Generic.MikeZero
 		{
 			if (!(Direction < 1) && !(Direction > 4))
 			{
-				Module1.cpz(this.nativeItem, Direction, NoPoints);
+				Module1.SetNoPoints(this.nativeItem, Direction, NoPoints);
 				return;
 			}
 			throw new Exception("Invalid direction specified");
@@ -67,7 +67,7 @@ namespace LANNOLOR.Generic.MikeZero
 		{
 			if (!(Direction < 1) && !(Direction > 4))
 			{
-				Module1.cqa(this.nativeItem, Direction, MinNoPoints);
+				Module1.SetMinNoPoints(this.nativeItem, Direction, MinNoPoints);
 				return;
 			}
 			throw new Exception("Invalid direction specified");
@@ -77,7 +77,7 @@ namespace LANNOLOR.Generic.MikeZero
 		{
 			if (!(Direction < 1) && !(Direction > 4))
 			{
-				Module1.cpz(this.nativeItem, Direction, Interval);
+				Module1.SetInterval(this.nativeItem, Direction, Interval);
 				return;
 			}
 			throw new Exception("Invalid direction specified");
@@ -98,7 +98,7 @@ namespace LANNOLOR.Generic.MikeZero
 				num = 1;
 			}
 
-			Module1.cqa(this.nativeItem, num);
+			Module1.SetItemRequestOptional(this.nativeItem, num);
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
