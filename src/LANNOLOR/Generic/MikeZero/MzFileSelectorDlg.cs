@@ -24,13 +24,13 @@ namespace LANNOLOR.Generic.MikeZero
 
 		private void Release()
 		{
-			this.csq();
+			this.DeleteFileSelector();
 		}
 
 		/// <summary>
 		/// Frees the native selector and its item requests once; afterwards this does nothing.
 		/// </summary>
-		private unsafe void csq()
+		private unsafe void DeleteFileSelector()
 		{
 			if (this.m_pDfsFileSelector != null)
 			{
@@ -78,7 +78,7 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe MzRqDfsItem AddMzRqDfsItem()
 		{
-			return new MzRqDfsItem((IntPtr)(void*)Module1.AddMzRqDfsItem(this.m_pDfsFileSelector));
+			return new MzRqDfsItem((IntPtr)Module1.AddMzRqDfsItem(this.m_pDfsFileSelector));
 		}
 
 		/// <summary>
@@ -87,8 +87,7 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe void AddRequestItemType(eumItem eum)
 		{
-			int pqc = Convert.ToInt32(eum);
-			Module1.AddRequestItemType(this.m_pDfsFileSelector, pqc);
+			Module1.AddRequestItemType(this.m_pDfsFileSelector, Convert.ToInt32(eum));
 		}
 
 		public unsafe void AddRequestItemAnyType()
@@ -142,8 +141,7 @@ namespace LANNOLOR.Generic.MikeZero
 
 		public unsafe void SetTimeAxisEumUnitEquivalentWith(eumUnit axisEumUnit)
 		{
-			int dqb = (int)axisEumUnit;
-			Module1.SetTimeAxisEumUnitEquivalentWith(this.m_pDfsFileSelector, dqb);
+			Module1.SetTimeAxisEumUnitEquivalentWith(this.m_pDfsFileSelector, (int)axisEumUnit);
 		}
 
 		/// <summary>
@@ -155,7 +153,7 @@ namespace LANNOLOR.Generic.MikeZero
 		{
 			// Cleanup runs whether disposing is true or false, so a call from a finalizer also
 			// releases the native selector.
-			this.csq();
+			this.DeleteFileSelector();
 		}
 
 		public void Dispose()
