@@ -44,32 +44,12 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe void EnablePlugin([MarshalAs(UnmanagedType.U1)] bool bEnable)
 		{
-			int num;
-			if (!bEnable)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = 1;
-			}
-
-			Module1.EnablePlugin(this.m_pDfsFileSelector, num);
+			Module1.EnablePlugin(this.m_pDfsFileSelector, bEnable ? 1 : 0);
 		}
 
 		public unsafe void EnableUBGconversion([MarshalAs(UnmanagedType.U1)] bool bEnable)
 		{
-			int num;
-			if (!bEnable)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = 1;
-			}
-
-			Module1.EnableUBGconversion(this.m_pDfsFileSelector, num);
+			Module1.EnableUBGconversion(this.m_pDfsFileSelector, bEnable ? 1 : 0);
 		}
 
 		/// <summary>

@@ -55,7 +55,7 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe void SetNoPoints(int Direction, int NoPoints)
 		{
-			if (!(Direction < 1) && !(Direction > 4))
+			if (Direction >= 1 && Direction <= 4)
 			{
 				Module1.SetNoPoints(this.nativeItem, Direction, NoPoints);
 				return;
@@ -65,7 +65,7 @@ namespace LANNOLOR.Generic.MikeZero
 
 		public unsafe void SetMinNoPoints(int Direction, int MinNoPoints)
 		{
-			if (!(Direction < 1) && !(Direction > 4))
+			if (Direction >= 1 && Direction <= 4)
 			{
 				Module1.SetMinNoPoints(this.nativeItem, Direction, MinNoPoints);
 				return;
@@ -75,7 +75,7 @@ namespace LANNOLOR.Generic.MikeZero
 
 		public unsafe void SetInterval(int Direction, float Interval)
 		{
-			if (!(Direction < 1) && !(Direction > 4))
+			if (Direction >= 1 && Direction <= 4)
 			{
 				Module1.SetInterval(this.nativeItem, Direction, Interval);
 				return;
@@ -88,17 +88,7 @@ namespace LANNOLOR.Generic.MikeZero
 		/// </summary>
 		public unsafe void SetItemRequestOptional([MarshalAs(UnmanagedType.U1)] bool bOptional)
 		{
-			int num;
-			if (!bOptional)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = 1;
-			}
-
-			Module1.SetItemRequestOptional(this.nativeItem, num);
+			Module1.SetItemRequestOptional(this.nativeItem, bOptional ? 1 : 0);
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
